@@ -143,6 +143,7 @@ public class GameTests : IDisposable
         Assert.DoesNotContain("NewHighScorePanel", screen);
         Assert.Contains("GameOverPanel [fill 1]\nFinalScore: \"Final Score: 1\"\nHighScore: \"High Score: 1\"", screen);
         Assert.Contains("RatePanel", screen);
+        Assert.Empty(Falling);
     }
 
     [Fact]
