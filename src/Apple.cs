@@ -7,13 +7,12 @@ public class Apple : MonoBehaviour
 {
     public int scoreVal;
     public int lifeVal;
-    int speedMod;
 
     void Start()
     {
         var rbody = GetComponent<Rigidbody>();
         // The drag falls as more items are spawned, as for PowerUpObject.
-        speedMod = (int)(GameManager.instance.totalSpawned / Spawner.instance.appleSpeedIncreaseEach);
+        int speedMod = (int)(GameManager.instance.totalSpawned / Spawner.instance.appleSpeedIncreaseEach);
         rbody.drag = Spawner.instance.appleInitialDrag / Mathf.Pow(Spawner.instance.appleSpeedMod, speedMod);
         rbody.drag = rbody.drag < Spawner.instance.appleMinSpeed ? Spawner.instance.appleMinSpeed : rbody.drag;
     }

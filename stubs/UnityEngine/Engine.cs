@@ -127,7 +127,7 @@ namespace UnityEngine
         public Vector3 localPosition { get => position; set => position = value; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
         public Quaternion localRotation { get => rotation; set => rotation = value; }
-        public Vector3 up => rotation * new Vector3(0, 1, 0);
+        public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * new Vector3(1, 0, 0);
 
         public Transform parent
@@ -263,8 +263,7 @@ namespace UnityEngine
             building = true;
             scenes[sceneIndex]();
             building = false;
-            foreach (var g in objects.Where(g => g.activeInHierarchy).ToArray())
-                foreach (var b in g.components.OfType<MonoBehaviour>().ToArray()) Wake(b);
+            foreach (var root in objects.Where(g => g.transform.parent == null && g.activeSelf).ToArray()) Toggle(root, true);
         }
 
         internal static void Wake(MonoBehaviour b)
