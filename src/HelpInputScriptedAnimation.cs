@@ -37,7 +37,7 @@ public class HelpInputScriptedAnimation : MonoBehaviour
 
     void OnDisable()
     {
-        StopCoroutine(Animate());
+        StopAllCoroutines();
     }
 
     // Update is called once per frame

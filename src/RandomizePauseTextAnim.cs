@@ -9,7 +9,7 @@ public class RandomizePauseTextAnim : MonoBehaviour
     private Animator anim;
 
     // Use this for initialization
-    void Start()
+    void Awake()
     {
         anim = GetComponent<Animator>();
     }
@@ -27,8 +27,6 @@ public class RandomizePauseTextAnim : MonoBehaviour
     private void OnEnable()
     {
         RandomizeBlend();
-        // On the first enable this runs before Start, so anim is still null and nothing is set or
-        // played.
         if (anim != null)
         {
             anim.Play("Blend");

@@ -151,7 +151,7 @@ namespace UnityEngine
         /// Runs the routine to its first yield now; the engine resumes it on later frames.
         /// </summary>
         public void StartCoroutine(IEnumerator routine) => Engine.Resume(new Engine.Routine { owner = this, it = routine });
-        public void StopCoroutine(IEnumerator routine) => Engine.routines.RemoveAll(r => r.it == routine);
+        public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.clock + time, rate = repeatRate });
