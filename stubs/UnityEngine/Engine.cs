@@ -284,7 +284,7 @@ namespace UnityEngine
                 else
                 {
                     b.Call("OnDisable");
-                    routines.RemoveAll(r => r.owner == b);
+                    b.StopAllCoroutines();
                 }
             }
             foreach (var child in g.transform.children.ToArray())
