@@ -10,7 +10,7 @@ public class ScrollRectPosition : MonoBehaviour {
     // Use this for initialization
     void Awake () {
         scroller = GetComponent<ScrollRect>();
-        scroller.onValueChanged.AddListener(TestEvent);
+        scroller.onValueChanged.AddListener(UpdateArrows);
     }
 
     void Start () {
@@ -26,7 +26,7 @@ public class ScrollRectPosition : MonoBehaviour {
     /// list is within 0.1 of its end. This fires only on scroll, so the arrows keep their scene
     /// state until then.
     /// </summary>
-    public void TestEvent(Vector2 value)
+    public void UpdateArrows(Vector2 value)
     {
         if (scroller.normalizedPosition.y <= 1f && scroller.normalizedPosition.y > 0.1)
         {
