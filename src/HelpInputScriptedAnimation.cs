@@ -90,8 +90,8 @@ public class HelpInputScriptedAnimation : MonoBehaviour
     {
 
 
-        // Moves at most about 0.6 units per tick. The effect starts only on exact arrival.
-        transform.position = Vector3.MoveTowards(transform.position, pos, 0.59999996f);
+        // Moves at most 0.6 units per tick. The effect starts only on exact arrival.
+        transform.position = Vector3.MoveTowards(transform.position, pos, 0.6f);
         if (transform.position.Equals(pos))
         {
             vfx.Play();
