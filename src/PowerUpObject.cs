@@ -8,7 +8,7 @@ public class PowerUpObject : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        var rbody = GetComponent<Rigidbody>();
+        rbody = GetComponent<Rigidbody>();
         // Gives a random spin about two axes.
         rbody.AddTorque(transform.up * Random.Range(-2f, 2f), ForceMode.VelocityChange);
         rbody.AddTorque(transform.right * Random.Range(-2f, 2f), ForceMode.VelocityChange);
