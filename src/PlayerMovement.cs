@@ -155,7 +155,7 @@ public class PlayerMovement : MonoBehaviour
         bool movementInput = false;
         // Tilt above 0.1 moves at half speed and arrow keys at full speed. Neither works while
         // airborne.
-        movementInput = Mathf.Abs(Input.acceleration.x) > 0.1 && !firstJump ? true : false;
+        movementInput = Mathf.Abs(Input.acceleration.x) > 0.1 && !firstJump;
         dir = Input.acceleration.x > 0 ? 0.5f : -0.5f;
         if (Input.GetKey(KeyCode.LeftArrow) && !firstJump)
         {
